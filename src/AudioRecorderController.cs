@@ -52,6 +52,7 @@ public class AudioRecorderController : MonoBehaviour
         if(ProfileHandler.loadedProfileData.recordingsPath == "")
         {
             ProfileHandler.loadedProfileData.recordingsPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/Cyrolia/World of Music Recordings");
+            Directory.CreateDirectory(ProfileHandler.loadedProfileData.recordingsPath);
             ProfileHandler.SaveDataToJson();
         }
     }
