@@ -95,7 +95,7 @@ namespace UnityEngine.Video
     public class VideoPlayer : MonoBehaviour
     {
         public string url;
-        public bool isPrepared, isPlaying;
+        public bool isPlaying;
         float volume = 1;
         int preparedAfterFrame = -1;
 
@@ -112,7 +112,6 @@ namespace UnityEngine.Video
             if (preparedAfterFrame >= 0 && Time.frameCount > preparedAfterFrame)
             {
                 preparedAfterFrame = -1;
-                isPrepared = true;
                 prepareCompleted?.Invoke(this);
             }
         }
