@@ -157,10 +157,10 @@ public class AppInfoDialog : Dialog
 
         AppInstallInfo app = new AppInstallInfo();
 
-        // On UWP, Cornelius Composer has separate schools and normal installs, chosen by userType.
-        // The lookup here must pick the same install type as the click handler below, or the label
-        // and the launched app disagree.
-        if (ProfileHandler.loadedProfileData.buildTypeCC == "UWP" && appName == "Cornelius Composer")
+        // On a store build (any build type but "Standalone"), Cornelius Composer has separate
+        // schools and normal installs, chosen by userType. The lookup here must pick the same
+        // install type as the click handler below, or the label and the launched app disagree.
+        if (ProfileHandler.loadedProfileData.buildTypeCC != "Standalone" && appName == "Cornelius Composer")
         {
             if (ProfileHandler.loadedProfileData.userType == "Educator")
             {

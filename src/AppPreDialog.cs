@@ -112,9 +112,10 @@ public class AppPreDialog : Dialog
         //Checks if app is already installed
         AppInstallInfo appToLaunch = new AppInstallInfo();
 
-        // A UWP build of this app can come in two variants, chosen by user type. So the install
-        // lookup has to query the same variant that the click handler later launches.
-        if (ProfileHandler.loadedProfileData.buildTypeCC == "UWP" && (appName == "Cornelius Composer"))
+        // A store build of this app (any build type but "Standalone") can come in two variants,
+        // chosen by user type. So the install lookup has to query the same variant that the click
+        // handler later launches.
+        if (ProfileHandler.loadedProfileData.buildTypeCC != "Standalone" && (appName == "Cornelius Composer"))
         {
             if (ProfileHandler.loadedProfileData.userType == "Educator")
             {

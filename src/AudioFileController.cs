@@ -37,6 +37,8 @@ public class AudioFileController : MonoBehaviour
 
         buttonPlay.onClick.AddListener(() =>
         {
+            // Until the file has loaded as audio there is no clip, and nothing to play.
+            if (audioClip == null) { return; }
             if (!isThisAudioPlaying)
             {
                 buttonPlay.gameObject.GetComponent<Image>().sprite = spriteStop;

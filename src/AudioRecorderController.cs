@@ -136,9 +136,8 @@ public class AudioRecorderController : MonoBehaviour
         if (isRecording)
         {
             seconds += Time.deltaTime;
-            // The timer rolls over once seconds pass 60. Because seconds rounds, the display can
-            // show "60" briefly before the minute increments.
-            if (seconds > 60) { minutes++; seconds = 0; }
+            // The timer rolls over once the shown seconds reach 60, and keeps the remainder.
+            if (Mathf.RoundToInt(seconds) >= 60) { minutes++; seconds -= 60; }
             if (minutes < 10) { min = "0" + minutes.ToString(); } else { min = minutes.ToString(); }
             roundSec = Mathf.RoundToInt(seconds);
             if (Mathf.RoundToInt(seconds) < 10) { sec = "0" + roundSec.ToString(); } else { sec = roundSec.ToString(); }

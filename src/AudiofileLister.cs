@@ -40,7 +40,7 @@ public class AudiofileLister : MonoBehaviour
         // supported extensions
         string supportedExtensions = "*.wav";
         
-        foreach (string fileToLoad in Directory.GetFiles(pathRecordings, "*.*", SearchOption.TopDirectoryOnly).Where(s => supportedExtensions.Contains(Path.GetExtension(s).ToLower())).OrderBy(d => new FileInfo(d).CreationTime))
+        foreach (string fileToLoad in Directory.GetFiles(pathRecordings, "*.*", SearchOption.TopDirectoryOnly).Where(s => supportedExtensions == "*" + Path.GetExtension(s).ToLower()).OrderBy(d => new FileInfo(d).CreationTime))
         {
             count++;
             string filename = Path.GetFileName(fileToLoad);
