@@ -142,16 +142,6 @@ public class AppPreDialog : Dialog
             dialog.playNowButton.GetComponentInChildren<TextMeshProUGUI>().text = Language.Get("download");
         }
 
-
-        if (appToLaunch.IsInstalled)
-        {
-            dialog.playNowButton.GetComponentInChildren<TextMeshProUGUI>().text = Language.Get("play-now");
-        }
-        else
-        {
-            dialog.playNowButton.GetComponentInChildren<TextMeshProUGUI>().text = Language.Get("download");
-        }
-
         //Check if Harmony City
         if (appName == "Harmony City")
         {
