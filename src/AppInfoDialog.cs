@@ -302,7 +302,7 @@ public class AppInfoDialog : Dialog
         {
             // Builds the URL slug from the display name, e.g. "Flute Master" becomes
             // "flutemaster".
-            string s = appName.ToString().ToLower();
+            string s = appName.ToLower();
             s = s.Replace(" ", "");
             Application.OpenURL("http://www.vendor-de.example/videolessons-" + s);
         });

@@ -89,8 +89,7 @@ public class AudioFileController : MonoBehaviour
             // drives the slider. For a 10 s clip, a slider value of 0.25 seeks to 2.5 s.
             if (!Input.GetMouseButtonDown(0))
             {
-                float pos = audioSource.time / audioClip.length;
-                progressBar.value = pos;
+                progressBar.value = audioSource.time / audioClip.length;
             }
             else if (Input.GetMouseButtonDown(0))
             {
