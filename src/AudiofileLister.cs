@@ -30,11 +30,11 @@ public class AudiofileLister : MonoBehaviour
         int count = 0;
 
         // Destroy old prefabs before instantiating
-        foreach (GameObject caller in GameObject.FindGameObjectsWithTag("RecorderAudioFile"))
+        foreach (GameObject oldRow in GameObject.FindGameObjectsWithTag("RecorderAudioFile"))
         {
             // DestroyImmediate removes the old rows at once, so child 0 below is a new row and not
             // a stale one.
-            DestroyImmediate(caller);
+            DestroyImmediate(oldRow);
         }
 
         // supported extensions
@@ -45,7 +45,7 @@ public class AudiofileLister : MonoBehaviour
             count++;
             string filename = Path.GetFileName(fileToLoad);
 
-            //Stantiates prefab per each file found in the path, sets the name and creates a button to play the audio source.
+            //Instantiates a prefab per each file found in the path, sets the name and creates a button to play the audio source.
             GameObject currentFileInstance = Instantiate(prefabFileObject, transform.position, transform.rotation, parentObject.transform);
             currentFileInstance.GetComponent<AudioFileController>().audioFilename = filename;
             currentFileInstance.GetComponent<AudioFileController>().textFilename.text = filename;
